@@ -1,0 +1,12 @@
+using UPNPLib;
+
+namespace valtarix
+{
+    public class TNasDeviceUnknown : TNasDevice
+    {       
+        public TNasDeviceUnknown(UPnPDevice Device) : base(Device)
+        {
+        }
+    }
+
+}
