@@ -51,15 +51,16 @@ namespace GarlaNo.ControlApi
         private global::System.Runtime.InteropServices.WindowsRuntime.EventRegistrationTokenTable<global::GarlaNo.ControlApi.ShowApplicationMenuEventHandler> __ShowApplicationMenuEventHandler;
         private global::System.Runtime.InteropServices.WindowsRuntime.EventRegistrationTokenTable<global::GarlaNo.ControlApi.ExitEventHandler> __ExitEventHandler;
         /// <summary>
-        /// Windows Runtime style event. The add accessor returns the EventRegistrationToken issued
-        /// by the table, and the subscriber can keep it to identify its registration. The other
-        /// sixteen events follow the same shape, each over its own field.
+        /// Windows Runtime style event. The add accessor registers the handler in the table, which
+        /// issues an EventRegistrationToken for it; a plain C# add accessor returns nothing, so the
+        /// token stays in the table. The other sixteen events follow the same shape, each over its
+        /// own field.
         /// </summary>
         public event global::GarlaNo.ControlApi.GetVersionEventHandler OnGetVersion
          {
             add
              {
-                return global::System.Runtime.InteropServices.WindowsRuntime.EventRegistrationTokenTable<global::GarlaNo.ControlApi.GetVersionEventHandler>.GetOrCreateEventRegistrationTokenTable(ref __GetVersionEventHandler).AddEventHandler(value);
+                global::System.Runtime.InteropServices.WindowsRuntime.EventRegistrationTokenTable<global::GarlaNo.ControlApi.GetVersionEventHandler>.GetOrCreateEventRegistrationTokenTable(ref __GetVersionEventHandler).AddEventHandler(value);
             }
             remove
             {
@@ -69,14 +70,14 @@ namespace GarlaNo.ControlApi
             }
         }
         /// <summary>
-        /// Subscribers receive a DiscoverEventArgs2 whose Result becomes the string that Discover
+        /// Subscribers receive a DiscoverEventArgs whose Result becomes the string that Discover
         /// returns to the page.
         /// </summary>
         public event global::GarlaNo.ControlApi.DiscoverEventHandler OnDiscover
          {
             add
              {
-                return global::System.Runtime.InteropServices.WindowsRuntime.EventRegistrationTokenTable<global::GarlaNo.ControlApi.DiscoverEventHandler>.GetOrCreateEventRegistrationTokenTable(ref __DiscoverEventHandler).AddEventHandler(value);
+                global::System.Runtime.InteropServices.WindowsRuntime.EventRegistrationTokenTable<global::GarlaNo.ControlApi.DiscoverEventHandler>.GetOrCreateEventRegistrationTokenTable(ref __DiscoverEventHandler).AddEventHandler(value);
             }
             remove
             {
@@ -84,14 +85,14 @@ namespace GarlaNo.ControlApi
             }
         }
         /// <summary>
-        /// Subscribers receive a PlayEventArgs2 carrying the URL array that the page passed to
+        /// Subscribers receive a PlayEventArgs carrying the URL array that the page passed to
         /// Play.
         /// </summary>
         public event global::GarlaNo.ControlApi.PlayEventHandler OnPlay
          {
             add
              {
-                return global::System.Runtime.InteropServices.WindowsRuntime.EventRegistrationTokenTable<global::GarlaNo.ControlApi.PlayEventHandler>.GetOrCreateEventRegistrationTokenTable(ref __PlayEventHandler).AddEventHandler(value);
+                global::System.Runtime.InteropServices.WindowsRuntime.EventRegistrationTokenTable<global::GarlaNo.ControlApi.PlayEventHandler>.GetOrCreateEventRegistrationTokenTable(ref __PlayEventHandler).AddEventHandler(value);
             }
             remove
             {
@@ -106,7 +107,7 @@ namespace GarlaNo.ControlApi
          {
             add
              {
-                return global::System.Runtime.InteropServices.WindowsRuntime.EventRegistrationTokenTable<global::GarlaNo.ControlApi.TogglePauseEventHandler>.GetOrCreateEventRegistrationTokenTable(ref __TogglePauseEventHandler).AddEventHandler(value);
+                global::System.Runtime.InteropServices.WindowsRuntime.EventRegistrationTokenTable<global::GarlaNo.ControlApi.TogglePauseEventHandler>.GetOrCreateEventRegistrationTokenTable(ref __TogglePauseEventHandler).AddEventHandler(value);
             }
             remove
             {
@@ -121,7 +122,7 @@ namespace GarlaNo.ControlApi
          {
             add
              {
-                return global::System.Runtime.InteropServices.WindowsRuntime.EventRegistrationTokenTable<global::GarlaNo.ControlApi.GetPositionAsyncEventHandler>.GetOrCreateEventRegistrationTokenTable(ref __GetPositionAsyncEventHandler).AddEventHandler(value);
+                global::System.Runtime.InteropServices.WindowsRuntime.EventRegistrationTokenTable<global::GarlaNo.ControlApi.GetPositionAsyncEventHandler>.GetOrCreateEventRegistrationTokenTable(ref __GetPositionAsyncEventHandler).AddEventHandler(value);
             }
             remove
             {
@@ -129,7 +130,7 @@ namespace GarlaNo.ControlApi
             }
         }
         /// <summary>
-        /// OnSetPositionAsync and OnAdjustPositionAsync both receive a PositionEventArgs2. A
+        /// OnSetPositionAsync and OnAdjustPositionAsync both receive a PositionEventArgs. A
         /// handler tells an absolute target from a relative change only by which of the two events
         /// it is attached to.
         /// </summary>
@@ -137,7 +138,7 @@ namespace GarlaNo.ControlApi
          {
             add
              {
-                return global::System.Runtime.InteropServices.WindowsRuntime.EventRegistrationTokenTable<global::GarlaNo.ControlApi.SetPositionAsyncEventHandler>.GetOrCreateEventRegistrationTokenTable(ref __SetPositionAsyncEventHandler).AddEventHandler(value);
+                global::System.Runtime.InteropServices.WindowsRuntime.EventRegistrationTokenTable<global::GarlaNo.ControlApi.SetPositionAsyncEventHandler>.GetOrCreateEventRegistrationTokenTable(ref __SetPositionAsyncEventHandler).AddEventHandler(value);
             }
             remove
             {
@@ -148,7 +149,7 @@ namespace GarlaNo.ControlApi
          {
             add
              {
-                return global::System.Runtime.InteropServices.WindowsRuntime.EventRegistrationTokenTable<global::GarlaNo.ControlApi.AdjustPositionAsyncEventHandler>.GetOrCreateEventRegistrationTokenTable(ref __AdjustPositionAsyncEventHandler).AddEventHandler(value);
+                global::System.Runtime.InteropServices.WindowsRuntime.EventRegistrationTokenTable<global::GarlaNo.ControlApi.AdjustPositionAsyncEventHandler>.GetOrCreateEventRegistrationTokenTable(ref __AdjustPositionAsyncEventHandler).AddEventHandler(value);
             }
             remove
             {
@@ -163,7 +164,7 @@ namespace GarlaNo.ControlApi
          {
             add
              {
-                return global::System.Runtime.InteropServices.WindowsRuntime.EventRegistrationTokenTable<global::GarlaNo.ControlApi.GetBacklightAsyncEventHandler>.GetOrCreateEventRegistrationTokenTable(ref __GetBacklightAsyncEventHandler).AddEventHandler(value);
+                global::System.Runtime.InteropServices.WindowsRuntime.EventRegistrationTokenTable<global::GarlaNo.ControlApi.GetBacklightAsyncEventHandler>.GetOrCreateEventRegistrationTokenTable(ref __GetBacklightAsyncEventHandler).AddEventHandler(value);
             }
             remove
             {
@@ -171,14 +172,14 @@ namespace GarlaNo.ControlApi
             }
         }
         /// <summary>
-        /// Set and adjust backlight share BacklightEventArgs2, so the event a handler is attached
+        /// Set and adjust backlight share BacklightEventArgs, so the event a handler is attached
         /// to is what distinguishes a level from a change.
         /// </summary>
         public event global::GarlaNo.ControlApi.SetBacklightAsyncEventHandler OnSetBacklightAsync
          {
             add
              {
-                return global::System.Runtime.InteropServices.WindowsRuntime.EventRegistrationTokenTable<global::GarlaNo.ControlApi.SetBacklightAsyncEventHandler>.GetOrCreateEventRegistrationTokenTable(ref __SetBacklightAsyncEventHandler).AddEventHandler(value);
+                global::System.Runtime.InteropServices.WindowsRuntime.EventRegistrationTokenTable<global::GarlaNo.ControlApi.SetBacklightAsyncEventHandler>.GetOrCreateEventRegistrationTokenTable(ref __SetBacklightAsyncEventHandler).AddEventHandler(value);
             }
             remove
             {
@@ -189,7 +190,7 @@ namespace GarlaNo.ControlApi
          {
             add
              {
-                return global::System.Runtime.InteropServices.WindowsRuntime.EventRegistrationTokenTable<global::GarlaNo.ControlApi.AdjustBacklightAsyncEventHandler>.GetOrCreateEventRegistrationTokenTable(ref __AdjustBacklightAsyncEventHandler).AddEventHandler(value);
+                global::System.Runtime.InteropServices.WindowsRuntime.EventRegistrationTokenTable<global::GarlaNo.ControlApi.AdjustBacklightAsyncEventHandler>.GetOrCreateEventRegistrationTokenTable(ref __AdjustBacklightAsyncEventHandler).AddEventHandler(value);
             }
             remove
             {
@@ -203,7 +204,7 @@ namespace GarlaNo.ControlApi
          {
             add
              {
-                return global::System.Runtime.InteropServices.WindowsRuntime.EventRegistrationTokenTable<global::GarlaNo.ControlApi.GetVolumeAsyncEventHandler>.GetOrCreateEventRegistrationTokenTable(ref __GetVolumeAsyncEventHandler).AddEventHandler(value);
+                global::System.Runtime.InteropServices.WindowsRuntime.EventRegistrationTokenTable<global::GarlaNo.ControlApi.GetVolumeAsyncEventHandler>.GetOrCreateEventRegistrationTokenTable(ref __GetVolumeAsyncEventHandler).AddEventHandler(value);
             }
             remove
             {
@@ -211,14 +212,14 @@ namespace GarlaNo.ControlApi
             }
         }
         /// <summary>
-        /// Set and adjust volume share VolumeEventArgs2, so the event a handler is attached to is
+        /// Set and adjust volume share VolumeEventArgs, so the event a handler is attached to is
         /// what distinguishes a level from a change.
         /// </summary>
         public event global::GarlaNo.ControlApi.SetVolumeAsyncEventHandler OnSetVolumeAsync
          {
             add
              {
-                return global::System.Runtime.InteropServices.WindowsRuntime.EventRegistrationTokenTable<global::GarlaNo.ControlApi.SetVolumeAsyncEventHandler>.GetOrCreateEventRegistrationTokenTable(ref __SetVolumeAsyncEventHandler).AddEventHandler(value);
+                global::System.Runtime.InteropServices.WindowsRuntime.EventRegistrationTokenTable<global::GarlaNo.ControlApi.SetVolumeAsyncEventHandler>.GetOrCreateEventRegistrationTokenTable(ref __SetVolumeAsyncEventHandler).AddEventHandler(value);
             }
             remove
             {
@@ -229,7 +230,7 @@ namespace GarlaNo.ControlApi
          {
             add
              {
-                return global::System.Runtime.InteropServices.WindowsRuntime.EventRegistrationTokenTable<global::GarlaNo.ControlApi.AdjustVolumeAsyncEventHandler>.GetOrCreateEventRegistrationTokenTable(ref __AdjustVolumeAsyncEventHandler).AddEventHandler(value);
+                global::System.Runtime.InteropServices.WindowsRuntime.EventRegistrationTokenTable<global::GarlaNo.ControlApi.AdjustVolumeAsyncEventHandler>.GetOrCreateEventRegistrationTokenTable(ref __AdjustVolumeAsyncEventHandler).AddEventHandler(value);
             }
             remove
             {
@@ -244,7 +245,7 @@ namespace GarlaNo.ControlApi
          {
             add
              {
-                return global::System.Runtime.InteropServices.WindowsRuntime.EventRegistrationTokenTable<global::GarlaNo.ControlApi.ToggleFullscreenEventHandler>.GetOrCreateEventRegistrationTokenTable(ref __ToggleFullscreenEventHandler).AddEventHandler(value);
+                global::System.Runtime.InteropServices.WindowsRuntime.EventRegistrationTokenTable<global::GarlaNo.ControlApi.ToggleFullscreenEventHandler>.GetOrCreateEventRegistrationTokenTable(ref __ToggleFullscreenEventHandler).AddEventHandler(value);
             }
             remove
             {
@@ -255,7 +256,7 @@ namespace GarlaNo.ControlApi
          {
             add
              {
-                return global::System.Runtime.InteropServices.WindowsRuntime.EventRegistrationTokenTable<global::GarlaNo.ControlApi.ToggleZoomEventHandler>.GetOrCreateEventRegistrationTokenTable(ref __ToggleZoomEventHandler).AddEventHandler(value);
+                global::System.Runtime.InteropServices.WindowsRuntime.EventRegistrationTokenTable<global::GarlaNo.ControlApi.ToggleZoomEventHandler>.GetOrCreateEventRegistrationTokenTable(ref __ToggleZoomEventHandler).AddEventHandler(value);
             }
             remove
             {
@@ -266,7 +267,7 @@ namespace GarlaNo.ControlApi
          {
             add
              {
-                return global::System.Runtime.InteropServices.WindowsRuntime.EventRegistrationTokenTable<global::GarlaNo.ControlApi.ShowApplicationMenuEventHandler>.GetOrCreateEventRegistrationTokenTable(ref __ShowApplicationMenuEventHandler).AddEventHandler(value);
+                global::System.Runtime.InteropServices.WindowsRuntime.EventRegistrationTokenTable<global::GarlaNo.ControlApi.ShowApplicationMenuEventHandler>.GetOrCreateEventRegistrationTokenTable(ref __ShowApplicationMenuEventHandler).AddEventHandler(value);
             }
             remove
             {
@@ -281,7 +282,7 @@ namespace GarlaNo.ControlApi
          {
             add
              {
-                return global::System.Runtime.InteropServices.WindowsRuntime.EventRegistrationTokenTable<global::GarlaNo.ControlApi.ExitEventHandler>.GetOrCreateEventRegistrationTokenTable(ref __ExitEventHandler).AddEventHandler(value);
+                global::System.Runtime.InteropServices.WindowsRuntime.EventRegistrationTokenTable<global::GarlaNo.ControlApi.ExitEventHandler>.GetOrCreateEventRegistrationTokenTable(ref __ExitEventHandler).AddEventHandler(value);
             }
             remove
             {
@@ -449,7 +450,7 @@ namespace GarlaNo.ControlApi
             // A fresh argument object is made for each call. Every subscriber receives the same
             // instance in registration order, so when several handlers set Result, the last one to
             // run decides the returned value.
-            var args = new VersionEventArgs2();
+            var args = new VersionEventArgs();
             // The combined delegate runs all handlers before the next line reads Result. A value
             // set later from asynchronous work inside a handler would not be seen by this call.
             global::System.Runtime.InteropServices.WindowsRuntime.EventRegistrationTokenTable<global::GarlaNo.ControlApi.GetVersionEventHandler>.GetOrCreateEventRegistrationTokenTable(ref this.__GetVersionEventHandler).InvocationList(args);
@@ -466,7 +467,7 @@ namespace GarlaNo.ControlApi
              {
                 return "";
             }
-            var args = new DiscoverEventArgs2();
+            var args = new DiscoverEventArgs();
             global::System.Runtime.InteropServices.WindowsRuntime.EventRegistrationTokenTable<global::GarlaNo.ControlApi.DiscoverEventHandler>.GetOrCreateEventRegistrationTokenTable(ref this.__DiscoverEventHandler).InvocationList(args);
             return args.Result;
         }
@@ -484,7 +485,7 @@ namespace GarlaNo.ControlApi
              {
                 return;
             }
-            var args = new PlayEventArgs2();
+            var args = new PlayEventArgs();
             // The array reference is stored as given. Null or empty arrays are not checked here
             // and reach the handlers unchanged.
             args.Urls = Urls;
@@ -528,7 +529,7 @@ namespace GarlaNo.ControlApi
         }
 
         /// <summary>
-        /// Wraps the target in PositionEventArgs2 with no range check. SetPositionAsync(90)
+        /// Wraps the target in PositionEventArgs with no range check. SetPositionAsync(90)
         /// delivers 90 to the handler, and a negative or past-the-end value reaches the handler
         /// unchanged.
         /// </summary>
@@ -538,11 +539,11 @@ namespace GarlaNo.ControlApi
              {
                 return;
             }
-            global::System.Runtime.InteropServices.WindowsRuntime.EventRegistrationTokenTable<global::GarlaNo.ControlApi.SetPositionAsyncEventHandler>.GetOrCreateEventRegistrationTokenTable(ref this.__SetPositionAsyncEventHandler).InvocationList(new PositionEventArgs2((Seconds)));
+            global::System.Runtime.InteropServices.WindowsRuntime.EventRegistrationTokenTable<global::GarlaNo.ControlApi.SetPositionAsyncEventHandler>.GetOrCreateEventRegistrationTokenTable(ref this.__SetPositionAsyncEventHandler).InvocationList(new PositionEventArgs((Seconds)));
         }
 
         /// <summary>
-        /// Uses the same PositionEventArgs2 as SetPositionAsync but raises the adjust event.
+        /// Uses the same PositionEventArgs as SetPositionAsync but raises the adjust event.
         /// AdjustPositionAsync(-10) delivers -10, and interpreting the value as relative is left to
         /// the subscriber.
         /// </summary>
@@ -552,7 +553,7 @@ namespace GarlaNo.ControlApi
              {
                 return;
             }
-            global::System.Runtime.InteropServices.WindowsRuntime.EventRegistrationTokenTable<global::GarlaNo.ControlApi.AdjustPositionAsyncEventHandler>.GetOrCreateEventRegistrationTokenTable(ref this.__AdjustPositionAsyncEventHandler).InvocationList(new PositionEventArgs2((Adjust)));
+            global::System.Runtime.InteropServices.WindowsRuntime.EventRegistrationTokenTable<global::GarlaNo.ControlApi.AdjustPositionAsyncEventHandler>.GetOrCreateEventRegistrationTokenTable(ref this.__AdjustPositionAsyncEventHandler).InvocationList(new PositionEventArgs((Adjust)));
         }
 
         /// <summary>
@@ -578,7 +579,7 @@ namespace GarlaNo.ControlApi
         }
 
         /// <summary>
-        /// Level is forwarded in BacklightEventArgs2 without clamping or scaling, so the valid
+        /// Level is forwarded in BacklightEventArgs without clamping or scaling, so the valid
         /// range is defined only by the subscriber.
         /// </summary>
         public void SetBacklightAsync(double Level)
@@ -587,7 +588,7 @@ namespace GarlaNo.ControlApi
              {
                 return;
             }
-            global::System.Runtime.InteropServices.WindowsRuntime.EventRegistrationTokenTable<global::GarlaNo.ControlApi.SetBacklightAsyncEventHandler>.GetOrCreateEventRegistrationTokenTable(ref this.__SetBacklightAsyncEventHandler).InvocationList(new BacklightEventArgs2((Level)));
+            global::System.Runtime.InteropServices.WindowsRuntime.EventRegistrationTokenTable<global::GarlaNo.ControlApi.SetBacklightAsyncEventHandler>.GetOrCreateEventRegistrationTokenTable(ref this.__SetBacklightAsyncEventHandler).InvocationList(new BacklightEventArgs((Level)));
         }
 
         /// <summary>
@@ -600,7 +601,7 @@ namespace GarlaNo.ControlApi
              {
                 return;
             }
-            global::System.Runtime.InteropServices.WindowsRuntime.EventRegistrationTokenTable<global::GarlaNo.ControlApi.AdjustBacklightAsyncEventHandler>.GetOrCreateEventRegistrationTokenTable(ref this.__AdjustBacklightAsyncEventHandler).InvocationList(new BacklightEventArgs2((Adjust)));
+            global::System.Runtime.InteropServices.WindowsRuntime.EventRegistrationTokenTable<global::GarlaNo.ControlApi.AdjustBacklightAsyncEventHandler>.GetOrCreateEventRegistrationTokenTable(ref this.__AdjustBacklightAsyncEventHandler).InvocationList(new BacklightEventArgs((Adjust)));
         }
 
         /// <summary>
@@ -626,7 +627,7 @@ namespace GarlaNo.ControlApi
         }
 
         /// <summary>
-        /// Level is forwarded in VolumeEventArgs2 with no bounds check, so values outside the
+        /// Level is forwarded in VolumeEventArgs with no bounds check, so values outside the
         /// player's range reach the subscriber as given.
         /// </summary>
         public void SetVolumeAsync(double Level)
@@ -635,7 +636,7 @@ namespace GarlaNo.ControlApi
              {
                 return;
             }
-            global::System.Runtime.InteropServices.WindowsRuntime.EventRegistrationTokenTable<global::GarlaNo.ControlApi.SetVolumeAsyncEventHandler>.GetOrCreateEventRegistrationTokenTable(ref this.__SetVolumeAsyncEventHandler).InvocationList(new VolumeEventArgs2((Level)));
+            global::System.Runtime.InteropServices.WindowsRuntime.EventRegistrationTokenTable<global::GarlaNo.ControlApi.SetVolumeAsyncEventHandler>.GetOrCreateEventRegistrationTokenTable(ref this.__SetVolumeAsyncEventHandler).InvocationList(new VolumeEventArgs((Level)));
         }
 
         /// <summary>
@@ -648,7 +649,7 @@ namespace GarlaNo.ControlApi
              {
                 return;
             }
-            global::System.Runtime.InteropServices.WindowsRuntime.EventRegistrationTokenTable<global::GarlaNo.ControlApi.AdjustVolumeAsyncEventHandler>.GetOrCreateEventRegistrationTokenTable(ref this.__AdjustVolumeAsyncEventHandler).InvocationList(new VolumeEventArgs2((Adjust)));
+            global::System.Runtime.InteropServices.WindowsRuntime.EventRegistrationTokenTable<global::GarlaNo.ControlApi.AdjustVolumeAsyncEventHandler>.GetOrCreateEventRegistrationTokenTable(ref this.__AdjustVolumeAsyncEventHandler).InvocationList(new VolumeEventArgs((Adjust)));
         }
 
         /// <summary>

@@ -1,9 +1,10 @@
 /*
  * Declares the Windows Runtime surface a host uses to drive the viewer. A single ControlApi class
  * issues the playback, seek, volume, brightness and window commands, alongside small
- * event-argument classes and delegate types that carry the matching notifications. Every member is
- * extern, so each call is bound at run time through Windows Runtime activation and interface
- * dispatch. ControlApi's public methods mirror the internal IControlApiClass member for member.
+ * event-argument classes and delegate types that carry the matching notifications. Every member of
+ * ControlApi is extern, so each call is bound at run time through Windows Runtime activation and
+ * interface dispatch; the event-argument classes carry their values in plain properties.
+ * ControlApi's public methods mirror the internal IControlApiClass member for member.
  * Each argument class that carries a value pairs a one-argument constructor with an internal
  * factory interface. Every class is marked Agile and Both, so its instances can be created in
  * either apartment model and called from any thread without marshaling.
@@ -24,17 +25,29 @@ namespace GarlaNo.ControlApi
     [global::Windows.Foundation.Metadata.Version(16777216U)]
     public sealed class BacklightEventArgs : global::GarlaNo.ControlApi.IBacklightEventArgsClass, global::Windows.Foundation.IStringable
     {
-        public extern BacklightEventArgs();
+        public BacklightEventArgs()
+        {
+        }
+
         /// <summary>
         /// Resolves to CreateBacklightEventArgs on the factory interface; the value is passed in
         /// only and nothing is written back to the caller.
         /// </summary>
-        public extern BacklightEventArgs([global::System.Runtime.InteropServices.In] double Value);
+        public BacklightEventArgs([global::System.Runtime.InteropServices.In] double Value)
+        {
+            this.Value = Value;
+        }
+
+        public double Value { get; set; }
+
         /// <summary>
         /// Implemented explicitly, so C# code reaches the text form only through an IStringable
         /// reference, while other projections see it as the standard stringable method.
         /// </summary>
-        extern string global::Windows.Foundation.IStringable.ToString();
+        string global::Windows.Foundation.IStringable.ToString()
+        {
+            return Value.ToString(global::System.Globalization.CultureInfo.InvariantCulture);
+        }
     }
 
     /// <summary>
@@ -116,8 +129,16 @@ namespace GarlaNo.ControlApi
     [global::Windows.Foundation.Metadata.Version(16777216U)]
     public sealed class DiscoverEventArgs : global::GarlaNo.ControlApi.IDiscoverEventArgsClass, global::Windows.Foundation.IStringable
     {
-        public extern DiscoverEventArgs();
-        extern string global::Windows.Foundation.IStringable.ToString();
+        public DiscoverEventArgs()
+        {
+        }
+
+        public string Result { get; set; } = "";
+
+        string global::Windows.Foundation.IStringable.ToString()
+        {
+            return Result;
+        }
     }
 
     /// <summary>
@@ -140,9 +161,21 @@ namespace GarlaNo.ControlApi
     [global::Windows.Foundation.Metadata.Version(16777216U)]
     public sealed class PositionEventArgs : global::GarlaNo.ControlApi.IPositionEventArgsClass, global::Windows.Foundation.IStringable
     {
-        public extern PositionEventArgs();
-        public extern PositionEventArgs([global::System.Runtime.InteropServices.In] int Value);
-        extern string global::Windows.Foundation.IStringable.ToString();
+        public PositionEventArgs()
+        {
+        }
+
+        public PositionEventArgs([global::System.Runtime.InteropServices.In] int Value)
+        {
+            this.Value = Value;
+        }
+
+        public int Value { get; set; }
+
+        string global::Windows.Foundation.IStringable.ToString()
+        {
+            return Value.ToString(global::System.Globalization.CultureInfo.InvariantCulture);
+        }
     }
 
     /// <summary>
@@ -156,9 +189,21 @@ namespace GarlaNo.ControlApi
     [global::Windows.Foundation.Metadata.Version(16777216U)]
     public sealed class VolumeEventArgs : global::GarlaNo.ControlApi.IVolumeEventArgsClass, global::Windows.Foundation.IStringable
     {
-        public extern VolumeEventArgs();
-        public extern VolumeEventArgs([global::System.Runtime.InteropServices.In] double Value);
-        extern string global::Windows.Foundation.IStringable.ToString();
+        public VolumeEventArgs()
+        {
+        }
+
+        public VolumeEventArgs([global::System.Runtime.InteropServices.In] double Value)
+        {
+            this.Value = Value;
+        }
+
+        public double Value { get; set; }
+
+        string global::Windows.Foundation.IStringable.ToString()
+        {
+            return Value.ToString(global::System.Globalization.CultureInfo.InvariantCulture);
+        }
     }
 
     /// <summary>
@@ -170,8 +215,16 @@ namespace GarlaNo.ControlApi
     [global::Windows.Foundation.Metadata.Version(16777216U)]
     public sealed class VersionEventArgs : global::GarlaNo.ControlApi.IVersionEventArgsClass, global::Windows.Foundation.IStringable
     {
-        public extern VersionEventArgs();
-        extern string global::Windows.Foundation.IStringable.ToString();
+        public VersionEventArgs()
+        {
+        }
+
+        public string Result { get; set; } = "";
+
+        string global::Windows.Foundation.IStringable.ToString()
+        {
+            return Result;
+        }
     }
 
     /// <summary>
@@ -183,8 +236,16 @@ namespace GarlaNo.ControlApi
     [global::Windows.Foundation.Metadata.Version(16777216U)]
     public sealed class PlayEventArgs : global::GarlaNo.ControlApi.IPlayEventArgsClass, global::Windows.Foundation.IStringable
     {
-        public extern PlayEventArgs();
-        extern string global::Windows.Foundation.IStringable.ToString();
+        public PlayEventArgs()
+        {
+        }
+
+        public string[] Urls { get; set; } = new string[0];
+
+        string global::Windows.Foundation.IStringable.ToString()
+        {
+            return string.Join(" ", Urls);
+        }
     }
 
     /// <summary>
@@ -356,4 +417,34 @@ namespace GarlaNo.ControlApi
     [global::Windows.Foundation.Metadata.Guid(2653918982U, 48013, 22597, 95, 33, 204, 108, 255, 46, 147, 131)]
     [global::Windows.Foundation.Metadata.Version(16777216U)]
     public delegate void TogglePauseEventHandler();
+
+    internal interface IBacklightEventArgsClass
+    {
+        double Value { get; set; }
+    }
+
+    internal interface IPositionEventArgsClass
+    {
+        int Value { get; set; }
+    }
+
+    internal interface IVolumeEventArgsClass
+    {
+        double Value { get; set; }
+    }
+
+    internal interface IDiscoverEventArgsClass
+    {
+        string Result { get; set; }
+    }
+
+    internal interface IVersionEventArgsClass
+    {
+        string Result { get; set; }
+    }
+
+    internal interface IPlayEventArgsClass
+    {
+        string[] Urls { get; set; }
+    }
 }
