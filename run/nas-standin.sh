@@ -1,0 +1,19 @@
+#!/bin/sh
+# Sets up a stand-in NAS on this machine for 002 (as root): user admin (password admin, the
+# QNAP defaults), sshd, smbd with a [ValtaRix] share at /srv/valtarix, download.example pointing
+# here with the stand-in recorder served over HTTP, and the UPnP device stand-in announcing
+# run/nas.xml. "--no-share" leaves the share out of smb.conf.
+set -e
+cd "$(dirname "$0")/.."
+id admin >/dev/null 2>&1 || useradd -m -s /bin/sh admin
+echo admin:admin | chpasswd
+mkdir -p /srv/valtarix /run/sshd && chown admin /srv/valtarix
+ssh-keygen -A >/dev/null
+pgrep -x sshd >/dev/null || /usr/sbin/sshd
+sed -i '/^\[ValtaRix\]/,$d' /etc/samba/smb.conf
+[ "$1" = "--no-share" ] || printf '[ValtaRix]\n   path = /srv/valtarix\n   read only = no\n' >> /etc/samba/smb.conf
+pgrep -x smbd >/dev/null || /usr/sbin/smbd -D
+grep -q ' download.example' /etc/hosts || echo '127.0.0.1 download.example' >> /etc/hosts
+pgrep -f 'http.server 80' >/dev/null || (python3 -m http.server 80 --directory stubs/recorder >/dev/null 2>&1 &)
+pgrep -f 'UPnPDeviceStandIn.exe run/nas.xml' >/dev/null || (mono stubs/UPnPDeviceStandIn/bin/Debug/UPnPDeviceStandIn.exe run/nas.xml 8090 >/dev/null 2>&1 &)
+sleep 1
