@@ -31,7 +31,7 @@ namespace Tests
             {
                 Trace.Listeners.Add(this);
                 var ready = new ManualResetEvent(false);
-                ui = new Thread(() => { form = new SetupForm(device); ready.Set(); Application.Run(form); });
+                ui = new Thread(() => { form = new SetupForm(device); form.Shown += (sender, e) => ready.Set(); Application.Run(form); });
                 ui.SetApartmentState(ApartmentState.STA);
                 ui.IsBackground = true;
                 ui.Start();
