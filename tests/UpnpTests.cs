@@ -6,7 +6,7 @@ using UPNPLib;
 
 namespace Tests
 {
-    /// <summary>The UPNPLib replacement's search branches that the services' own runs do not take.</summary>
+    /// <summary>The UPNPLib replacement's cancel, which the services' and 002's runs do not reach.</summary>
     public class UpnpTests
     {
         private class Callback : IUPnPDeviceFinderCallback
@@ -19,29 +19,12 @@ namespace Tests
         }
 
         private static readonly string Description = Helpers.WriteDescription(
-            "<device><friendlyName>Root</friendlyName><UDN>uuid:root-2</UDN><presentationURL>/web/</presentationURL>"
-            + "<deviceList><device><friendlyName>Child</friendlyName><UDN>uuid:child-2</UDN></device></deviceList></device>");
+            "<device><friendlyName>Root</friendlyName><UDN>uuid:root-2</UDN><presentationURL>/web/</presentationURL></device>");
 
         [SetUp]
         public void PointAtThisMachine()
         {
             Environment.SetEnvironmentVariable("UPNPLIB_SSDP_ADDRESS", "127.0.0.1");
-        }
-
-        [Test]
-        public void RootDeviceSearchHandsOnRootsOnly()
-        {
-            using (new Helpers.Device(Description, 8092))
-            {
-                var finder = new UPnPDeviceFinderClass();
-                var callback = new Callback();
-                finder.StartAsyncFind(finder.CreateAsyncFind("upnp:rootdevice", 0, callback));
-                Assert.IsTrue(callback.Complete.WaitOne(10000));
-                Assert.AreEqual(1, callback.Added.Count);
-                Assert.AreEqual("Root", callback.Added[0].FriendlyName);
-                Assert.IsNull(callback.Added[0].ParentDevice);
-                Assert.AreEqual("http://127.0.0.1:8092/web/", callback.Added[0].PresentationURL);
-            }
         }
 
         [Test]

@@ -83,8 +83,7 @@ namespace UPNPLib
         /// <summary>This device and its embedded devices that are of the type, or hold a service of it.</summary>
         internal IEnumerable<UPnPDevice> Matching(string TypeURI)
         {
-            if ((TypeURI == "upnp:rootdevice" && ParentDevice == null) || TypeURI == DeviceType
-                || TypeURI == UniqueDeviceName || ServiceTypes.Contains(TypeURI))
+            if ((TypeURI == "upnp:rootdevice" && ParentDevice == null) || TypeURI == DeviceType || ServiceTypes.Contains(TypeURI))
             {
                 yield return this;
             }
@@ -108,7 +107,7 @@ namespace UPNPLib
         }
 
         /// <summary>How long a search listens for answers before it reports SearchComplete.</summary>
-        internal static int SearchSeconds = 3;
+        private const int SearchSeconds = 3;
 
         private readonly Dictionary<int, Find> finds = new Dictionary<int, Find>();
         private int nextFind;
@@ -239,7 +238,7 @@ namespace UPNPLib
             }
         }
 
-        internal static string Header(string Message, string Name)
+        private static string Header(string Message, string Name)
         {
             foreach (string line in Message.Split('\n'))
             {

@@ -1,8 +1,8 @@
 /*
  * UPnP device stand-in, for runs only: plays a network device (a NAS or a tuner) on this machine.
  * It answers SSDP M-SEARCH requests on UDP port 1900 for the types in the description XML file
- * given to it (upnp:rootdevice, ssdp:all, each UDN, deviceType and serviceType), and serves that
- * file over HTTP on a local port.
+ * given to it (upnp:rootdevice, each deviceType and serviceType), and serves that file over HTTP
+ * on a local port.
  *
  *   mono UPnPDeviceStandIn.exe description.xml [http-port]
  */
@@ -35,13 +35,13 @@ namespace UPnPDeviceStandIn
             string rootUdn = null;
             foreach (XmlNode node in document.GetElementsByTagName("*"))
             {
-                if (node.LocalName == "UDN" || node.LocalName == "deviceType" || node.LocalName == "serviceType")
+                if (node.LocalName == "deviceType" || node.LocalName == "serviceType")
                 {
                     types.Add(node.InnerText.Trim());
-                    if (node.LocalName == "UDN" && rootUdn == null)
-                    {
-                        rootUdn = node.InnerText.Trim();
-                    }
+                }
+                else if (node.LocalName == "UDN" && rootUdn == null)
+                {
+                    rootUdn = node.InnerText.Trim();
                 }
             }
 
@@ -72,17 +72,16 @@ namespace UPnPDeviceStandIn
                     continue;
                 }
                 string st = Header(message, "ST");
-                List<string> answer = st == "ssdp:all" ? types : (types.Contains(st) ? new List<string> { st } : new List<string>());
-                foreach (string type in answer)
+                if (!types.Contains(st))
                 {
-                    string location = "http://" + LocalAddressFor(from.Address) + ":" + port + "/description.xml";
-                    string usn = type == rootUdn ? rootUdn : rootUdn + "::" + type;
-                    string reply = "HTTP/1.1 200 OK\r\nCACHE-CONTROL: max-age=1800\r\nEXT:\r\nLOCATION: " + location
-                        + "\r\nSERVER: Linux UPnP/1.0 UPnPDeviceStandIn/1.0\r\nST: " + type + "\r\nUSN: " + usn + "\r\n\r\n";
-                    byte[] data = Encoding.ASCII.GetBytes(reply);
-                    udp.Send(data, data.Length, from);
-                    Console.WriteLine("Answered {0} for {1}", from, type);
+                    continue;
                 }
+                string location = "http://" + LocalAddressFor(from.Address) + ":" + port + "/description.xml";
+                string reply = "HTTP/1.1 200 OK\r\nCACHE-CONTROL: max-age=1800\r\nEXT:\r\nLOCATION: " + location
+                    + "\r\nSERVER: Linux UPnP/1.0 UPnPDeviceStandIn/1.0\r\nST: " + st + "\r\nUSN: " + rootUdn + "::" + st + "\r\n\r\n";
+                byte[] data = Encoding.ASCII.GetBytes(reply);
+                udp.Send(data, data.Length, from);
+                Console.WriteLine("Answered {0} for {1}", from, st);
             }
         }
 

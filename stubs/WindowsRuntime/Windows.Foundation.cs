@@ -15,9 +15,9 @@ namespace Windows.Foundation.Metadata
 {
     using System;
 
-    public enum MarshalingType { None = 1, Agile = 2, Standard = 3, InvalidMarshaling = 0 }
+    public enum MarshalingType { Agile = 2 }
 
-    public enum ThreadingModel { STA = 1, MTA = 2, Both = 3, InvalidThreading = 0 }
+    public enum ThreadingModel { Both = 3 }
 
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public sealed class ActivatableAttribute : Attribute
