@@ -73,11 +73,11 @@ namespace Tests
             }
         }
 
-        public static bool WaitForFile(string file, string text, int seconds)
+        public static bool WaitForFile(string file, string text, int seconds, int from = 0)
         {
             for (var end = DateTime.UtcNow.AddSeconds(seconds); DateTime.UtcNow < end; Thread.Sleep(200))
             {
-                if (ReadShared(file).Contains(text))
+                if (ReadShared(file).IndexOf(text, from) >= 0)
                 {
                     return true;
                 }

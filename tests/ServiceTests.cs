@@ -11,6 +11,7 @@ namespace Tests
     public class ServiceTests
     {
         private const string TunerService = "<serviceList><service><serviceType>urn:schemas-opencable-com:service:Tuner:1</serviceType></service></serviceList>";
+        private const string Tuners = @"SOFTWARE\Microsoft\Windows\CurrentVersion\Media Center\Service\ehPrivJob\LocalPbdaSWTunerDevices";
         private readonly string part;
 
         public ServiceTests(string part)
@@ -23,8 +24,9 @@ namespace Tests
             return $"<device><deviceType>urn:schemas-opencable-com:device-1-0</deviceType><friendlyName>{name}</friendlyName><UDN>{udn}</UDN>{inner}</device>";
         }
 
-        /// <summary>Runs the service until the job has run (or a fixed time), stops it, and returns its log.</summary>
-        private string RunService(string description, long debugEnabledUntil)
+        /// <summary>Runs the service until the job has run (or a fixed time), stops it, and returns its log.
+        /// With a later description, the device stand-in is then replaced by it and the job awaited again.</summary>
+        private string RunService(string description, long debugEnabledUntil, string laterDescription = null)
         {
             string log = Path.GetTempFileName();
             File.Delete(log);
@@ -35,7 +37,8 @@ namespace Tests
             string lockFile = Path.Combine(Path.GetTempPath(), "service-" + part + ".lock");
             File.Delete(lockFile);
 
-            using (new Helpers.Device(description, 8091))
+            var device = new Helpers.Device(description, 8091);
+            try
             {
                 var start = new ProcessStartInfo("mono-service", $"-l:{lockFile} -d:{Helpers.Root}/{part}_valtarix/bin/Debug ValtaRixService.exe") { UseShellExecute = false };
                 start.EnvironmentVariables["WinDir"] = winDir;
@@ -46,8 +49,18 @@ namespace Tests
                 {
                     System.Threading.Thread.Sleep(1000);
                 }
+                if (laterDescription != null)
+                {
+                    device.Dispose();
+                    device = new Helpers.Device(laterDescription, 8091);
+                    Helpers.WaitForFile(log, "ehPrivJob: complete", 30, Helpers.ReadShared(log).Length);
+                }
                 Helpers.Run("kill", File.ReadAllText(lockFile).Trim());
                 Helpers.WaitForFile(log, "Stop", 10);
+            }
+            finally
+            {
+                device.Dispose();
             }
             return Helpers.ReadShared(log);
         }
@@ -55,7 +68,7 @@ namespace Tests
         [Test]
         public void RegistersTheTunerRunsTheJobAndStops()
         {
-            Registry.LocalMachine.DeleteSubKeyTree(@"SOFTWARE\Microsoft\Windows\CurrentVersion\Media Center\Service\ehPrivJob\LocalPbdaSWTunerDevices", false);
+            Registry.LocalMachine.DeleteSubKeyTree(Tuners, false);
             string description = Helpers.WriteDescription($"<URLBase>http://127.0.0.1:8091/</URLBase><device><friendlyName>ValtaRix Network Tuner</friendlyName><UDN>uuid:root-1</UDN><presentationURL>/</presentationURL><deviceList>{Device("ValtaRix 1A2B3C4D-0", "uuid:tuner-" + part, TunerService)}</deviceList></device>");
 
             string first = RunService(description, Helpers.UnixNow + 3600);
@@ -68,6 +81,24 @@ namespace Tests
 
             string second = RunService(description, Helpers.UnixNow + 3600);
             StringAssert.Contains("No change to registry for ValtaRix 1A2B3C4D-0 = 127.0.0.1", second);
+        }
+
+        [Test]
+        public void RegistersATunerThatJoinsLaterAndRunsTheJobAgain()
+        {
+            Registry.LocalMachine.DeleteSubKeyTree(Tuners, false);
+            string root = "<URLBase>http://127.0.0.1:8091/</URLBase><device><friendlyName>ValtaRix Network Tuner</friendlyName><UDN>uuid:root-1</UDN><presentationURL>/</presentationURL><deviceList>{0}</deviceList></device>";
+            string first = Device("ValtaRix 1A2B3C4D-0", "uuid:tuner-" + part, TunerService);
+            string later = Device("ValtaRix 5E6F7A8B-0", "uuid:joined-" + part, TunerService);
+
+            string log = RunService(Helpers.WriteDescription(string.Format(root, first)), Helpers.UnixNow + 3600,
+                Helpers.WriteDescription(string.Format(root, first + later)));
+            int complete = log.IndexOf("ehPrivJob: complete");
+            int found = log.IndexOf("Found ValtaRix 5E6F7A8B-0");
+            Assert.Less(complete, found);
+            Assert.Less(found, log.IndexOf("Successfully updated registry for ValtaRix 5E6F7A8B-0 = 127.0.0.1"));
+            int run = log.IndexOf("ehPrivJob: run", found);
+            Assert.Less(run, log.IndexOf("ehprivjob tuner valtarix 5e6f7a8b-0: DeviceUDN=uuid:joined-" + part + " Host=127.0.0.1", run));
         }
 
         [Test]

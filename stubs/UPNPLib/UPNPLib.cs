@@ -3,6 +3,10 @@
  * call. It searches for real: an SSDP M-SEARCH over UDP to 239.255.255.250:1900 (the setting
  * UPNPLIB_SSDP_ADDRESS, an environment variable, points it at another address such as this
  * machine's), then the device description XML of each answering LOCATION over HTTP.
+ * As in Windows, SearchComplete ends only the initial search: the find stays open until
+ * CancelAsyncFind, sends the same M-SEARCH again every few seconds (RepeatSeconds) and reports
+ * each matching device not reported before through DeviceAdded (or DeviceAddedWithInterface).
+ * DeviceRemoved is never called: no caller does anything with it.
  */
 using System;
 using System.Collections.Generic;
@@ -109,6 +113,9 @@ namespace UPNPLib
         /// <summary>How long a search listens for answers before it reports SearchComplete.</summary>
         private const int SearchSeconds = 3;
 
+        /// <summary>How often an open find searches again after SearchComplete.</summary>
+        private const int RepeatSeconds = 5;
+
         private readonly Dictionary<int, Find> finds = new Dictionary<int, Find>();
         private int nextFind;
 
@@ -153,72 +160,84 @@ namespace UPNPLib
             IPEndPoint target = new IPEndPoint(IPAddress.Parse(string.IsNullOrEmpty(address) ? "239.255.255.250" : address), 1900);
             string request = "M-SEARCH * HTTP/1.1\r\nHOST: 239.255.255.250:1900\r\nMAN: \"ssdp:discover\"\r\nMX: 2\r\nST: "
                 + Find.TypeURI + "\r\n\r\n";
-            HashSet<string> locations = new HashSet<string>();
             HashSet<string> reported = new HashSet<string>();
 
             using (UdpClient socket = new UdpClient(new IPEndPoint(IPAddress.Any, 0)))
             {
                 byte[] data = Encoding.ASCII.GetBytes(request);
-                for (int i = 0; i < 2; i++)
+                Round(Id, Find, socket, data, target, reported, SearchSeconds);
+
+                IUPnPDeviceFinderCallback callback = Find.Callback as IUPnPDeviceFinderCallback;
+                if (!Find.Cancelled && callback != null)
                 {
-                    try
-                    {
-                        socket.Send(data, data.Length, target);
-                    }
-                    catch (SocketException)
-                    {
-                    }
+                    callback.SearchComplete(Id);
                 }
 
-                DateTime end = DateTime.UtcNow.AddSeconds(SearchSeconds);
                 while (!Find.Cancelled)
                 {
-                    int left = (int)(end - DateTime.UtcNow).TotalMilliseconds;
-                    if (left <= 0)
-                    {
-                        break;
-                    }
-                    socket.Client.ReceiveTimeout = left;
-                    string location;
-                    try
-                    {
-                        IPEndPoint from = null;
-                        location = Header(Encoding.ASCII.GetString(socket.Receive(ref from)), "LOCATION");
-                    }
-                    catch (SocketException)
-                    {
-                        break;
-                    }
-                    if (location == null || !locations.Add(location))
-                    {
-                        continue;
-                    }
-                    UPnPDevice root;
-                    try
-                    {
-                        using (WebClient web = new WebClient())
-                        {
-                            root = UPnPDevice.FromDescription(web.DownloadString(location), new Uri(location));
-                        }
-                    }
-                    catch (Exception)
-                    {
-                        continue;
-                    }
-                    foreach (UPnPDevice device in root.Matching(Find.TypeURI))
-                    {
-                        if (!Find.Cancelled && reported.Add(device.UniqueDeviceName))
-                        {
-                            Added(Id, Find.Callback, device);
-                        }
-                    }
+                    Round(Id, Find, socket, data, target, reported, RepeatSeconds);
+                }
+            }
+        }
+
+        /// <summary>Sends the M-SEARCH and, for the given time, reports the answering devices not reported before.</summary>
+        private static void Round(int Id, Find Find, UdpClient Socket, byte[] Data, IPEndPoint Target, HashSet<string> Reported, int Seconds)
+        {
+            HashSet<string> locations = new HashSet<string>();
+            for (int i = 0; i < 2; i++)
+            {
+                try
+                {
+                    Socket.Send(Data, Data.Length, Target);
+                }
+                catch (SocketException)
+                {
                 }
             }
 
-            IUPnPDeviceFinderCallback callback = Find.Callback as IUPnPDeviceFinderCallback;
-            if (!Find.Cancelled && callback != null)
+            DateTime end = DateTime.UtcNow.AddSeconds(Seconds);
+            while (!Find.Cancelled)
             {
-                callback.SearchComplete(Id);
+                int left = (int)(end - DateTime.UtcNow).TotalMilliseconds;
+                if (left <= 0)
+                {
+                    break;
+                }
+                Socket.Client.ReceiveTimeout = left;
+                string location;
+                try
+                {
+                    IPEndPoint from = null;
+                    location = Header(Encoding.ASCII.GetString(Socket.Receive(ref from)), "LOCATION");
+                }
+                catch (SocketException)
+                {
+                    Thread.Sleep(Math.Max(0, (int)(end - DateTime.UtcNow).TotalMilliseconds));
+                    break;
+                }
+                if (location == null || !locations.Add(location))
+                {
+                    continue;
+                }
+                UPnPDevice root;
+                try
+                {
+                    using (WebClient web = new WebClient())
+                    {
+                        root = UPnPDevice.FromDescription(web.DownloadString(location), new Uri(location));
+                    }
+                }
+                catch (Exception)
+                {
+                    continue;
+                }
+                foreach (UPnPDevice device in root.Matching(Find.TypeURI))
+                {
+                    if (!Find.Cancelled && Reported.Add(device.UniqueDeviceName))
+                    {
+                        Added(Id, Find.Callback, device);
+                    }
+                }
             }
         }
 
