@@ -48,12 +48,12 @@ namespace Tests
             return file;
         }
 
-        public static void SetDebugLog(string file, long enabledUntil)
+        public static void SetDebugLog(string file, long enabledUntil, RegistryValueKind kind = RegistryValueKind.QWord)
         {
             using (var key = Registry.LocalMachine.CreateSubKey(@"SOFTWARE\Bririfen\ValtaRix"))
             {
                 key.SetValue("DebugFilename", file);
-                key.SetValue("DebugEnabled", enabledUntil, RegistryValueKind.QWord);
+                key.SetValue("DebugEnabled", kind == RegistryValueKind.DWord ? (object)(int)enabledUntil : enabledUntil, kind);
                 key.Flush();
             }
         }

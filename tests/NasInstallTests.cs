@@ -5,6 +5,7 @@ using System.IO;
 using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
+using Microsoft.Win32;
 using NUnit.Framework;
 using UPNPLib;
 using valtarix;
@@ -140,6 +141,31 @@ namespace Tests
             StringAssert.Contains("ThreadInstallExecutable: http download success", text);
             StringAssert.IsMatch("^RecordPath=/srv/valtarix/\nStorageID=[0-9a-f-]{36}\n$", File.ReadAllText("/srv/valtarix/valtarix.conf"));
             Assert.AreEqual("running start --conf /srv/valtarix/valtarix.conf\n", File.ReadAllText("/srv/valtarix/valtarix_record.state"));
+        }
+
+        [Test]
+        public void DebugLogStopsOnceDebugEnabledIsDeleted()
+        {
+            string file = Path.GetTempFileName();
+            Helpers.SetDebugLog(file, Helpers.UnixNow + 3600);
+            var debugLog = new DebugLog("ValtaRix NAS Install");
+            try
+            {
+                Trace.WriteLine("while enabled");
+                using (var key = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Bririfen\ValtaRix", true))
+                {
+                    key.DeleteValue("DebugEnabled");
+                }
+                debugLog.DebugCheckState();
+                Trace.WriteLine("once deleted");
+            }
+            finally
+            {
+                Trace.Listeners.Remove(debugLog);
+            }
+            string text = Helpers.ReadShared(file);
+            StringAssert.Contains("while enabled", text);
+            StringAssert.DoesNotContain("once deleted", text);
         }
 
         [TestCase("http://www.qnap.com/", "TS-251", "NAS", typeof(TNasDeviceQnap), "admin", "admin", TNasDevice.TFileTransferMode.SftpFallbackToScp)]

@@ -26,11 +26,11 @@ namespace Tests
 
         /// <summary>Runs the service until the job has run (or a fixed time), stops it, and returns its log.
         /// With a later description, the device stand-in is then replaced by it and the job awaited again.</summary>
-        private string RunService(string description, long debugEnabledUntil, string laterDescription = null)
+        private string RunService(string description, long debugEnabledUntil, string laterDescription = null, RegistryValueKind debugEnabledKind = RegistryValueKind.QWord)
         {
             string log = Path.GetTempFileName();
             File.Delete(log);
-            Helpers.SetDebugLog(log, debugEnabledUntil);
+            Helpers.SetDebugLog(log, debugEnabledUntil, debugEnabledKind);
             string winDir = Path.Combine(Path.GetTempPath(), "windir-" + part);
             Directory.CreateDirectory(Path.Combine(winDir, "ehome"));
             File.Copy($"{Helpers.Root}/stubs/ehprivjob/bin/Debug/ehprivjob.exe", Path.Combine(winDir, "ehome/ehprivjob.exe"), true);
@@ -117,6 +117,13 @@ namespace Tests
         {
             string description = Helpers.WriteDescription(Device("ValtaRix 1A2B3C4D-0", "uuid:tuner-" + part, "<presentationURL>http://127.0.0.1/</presentationURL>" + TunerService));
             Assert.AreEqual("", RunService(description, Helpers.UnixNow - 60));
+        }
+
+        [Test]
+        public void WritesTheLogWhileADwordDebugEnabledLasts()
+        {
+            string description = Helpers.WriteDescription(Device("ValtaRix 1A2B3C4D-0", "uuid:tuner-" + part, "<presentationURL>http://127.0.0.1/</presentationURL>" + TunerService));
+            StringAssert.Contains("ValtaRix Service: Start", RunService(description, Helpers.UnixNow + 3600, debugEnabledKind: RegistryValueKind.DWord));
         }
     }
 }

@@ -208,7 +208,7 @@ namespace valtarix
 			try
 			{
 				/* Read configuration */
-				Int64 DebugEnabledTimestamp = (Int64)Registry.GetValue(@"HKEY_LOCAL_MACHINE\SOFTWARE\Bririfen\ValtaRix", "DebugEnabled", -1);
+				Int64 DebugEnabledTimestamp = Convert.ToInt64(Registry.GetValue(@"HKEY_LOCAL_MACHINE\SOFTWARE\Bririfen\ValtaRix", "DebugEnabled", -1));
 				String DebugFilename = (String)Registry.GetValue(@"HKEY_LOCAL_MACHINE\SOFTWARE\Bririfen\ValtaRix", "DebugFilename", "");
 
 				/* Check again in approximately 60 seconds */

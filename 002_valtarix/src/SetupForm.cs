@@ -141,6 +141,7 @@ namespace valtarix
             }
             catch
             {
+                sshClient?.Dispose();
                 sshClient = null;
                 throw;
             }
@@ -156,6 +157,7 @@ namespace valtarix
             }
             catch
             {
+                sftpClient?.Dispose();
                 sftpClient = null;      
                 throw;
             }
@@ -171,6 +173,7 @@ namespace valtarix
             }
             catch
             {
+                scpClient?.Dispose();
                 scpClient = null;   
                 throw;
             }
@@ -708,7 +711,7 @@ namespace valtarix
             try
             {
                 WebClient webClient = new WebClient();
-                Data = webClient.DownloadData("http://download.example/valtarix/valtarix_record_linux");
+                Data = webClient.DownloadData("https://download.example/valtarix/valtarix_record_linux");
                 Trace.WriteLine(String.Format("ThreadInstallExecutable: http download success"));
             }
             catch (Exception exception)
@@ -801,10 +804,16 @@ namespace valtarix
                 Lines = System.Text.Encoding.UTF8.GetString(ms.ToArray()).Split('\n').ToList<string>();
                 Trace.WriteLine(String.Format("ThreadInstallConfig: existing conf found"));
             }
-            catch (Exception exception)
+            catch (Exception exception) when (exception is SftpPathNotFoundException || exception is ScpException)
             {
                 Trace.WriteLine(String.Format("ThreadInstallConfig: no existing conf found ({0})", exception.Message));
                 Lines = new List<string>();
+            }
+            catch
+            {
+                OutputRevert();
+                OutputMessage("status", "Configuring Service: Error");
+                throw;
             }
 
             bool ConfigChanged = false;
@@ -948,6 +957,11 @@ namespace valtarix
                     OutputMessage("error", exception.Message);
                     OutputMessage("error", "Unable to install");
                     OutputCommit();
+                }
+
+                if (exception is ThreadAbortException)
+                {
+                    Thread.ResetAbort();
                 }
             }
 

@@ -49,7 +49,7 @@ namespace valtarix {
         protected override void OnStop() {
             System.Diagnostics.Trace.WriteLine("Stop");
             ehPrivJobThread.Abort();
-            DebugLog.Flush(1000);
+            DebugLog?.Flush(1000);
         }
 
         // ---------------------------------------------------------------------
@@ -108,7 +108,13 @@ namespace valtarix {
 
         private void ehPrivJobProcess_Exited(object sender, EventArgs e) {
             System.Diagnostics.Trace.WriteLine("ehPrivJob: complete");
-            ehPrivJobProcess = null;
+            lock (this) {
+                if (ehPrivJobProcess == sender) {
+                    ehPrivJobProcess = null;
+                }
+            }
+            ((System.Diagnostics.Process)sender).WaitForExit();
+            ((System.Diagnostics.Process)sender).Dispose();
             if (ehPrivJobAgain) {
                 ehPrivJobThread.Interrupt();
             }
@@ -134,10 +140,12 @@ namespace valtarix {
                     break;
                 }
 
-                if (ehPrivJobProcess != null && !ehPrivJobProcess.HasExited) {
-                    System.Diagnostics.Trace.WriteLine("ehPrivJob: in progress");
-                    ehPrivJobAgain = true;
-                    continue;
+                lock (this) {
+                    if (ehPrivJobProcess != null && !ehPrivJobProcess.HasExited) {
+                        System.Diagnostics.Trace.WriteLine("ehPrivJob: in progress");
+                        ehPrivJobAgain = true;
+                        continue;
+                    }
                 }
 
                 ehPrivJobAgain = false;

@@ -175,7 +175,7 @@ namespace valtarix
 		{
 			try
 			{
-				long DebugEnabled = (long)Microsoft.Win32.Registry.GetValue("HKEY_LOCAL_MACHINE\\SOFTWARE\\Bririfen\\ValtaRix", "DebugEnabled", -1);
+				long DebugEnabled = Convert.ToInt64(Microsoft.Win32.Registry.GetValue("HKEY_LOCAL_MACHINE\\SOFTWARE\\Bririfen\\ValtaRix", "DebugEnabled", -1));
 				string DebugFilename = (string)Microsoft.Win32.Registry.GetValue("HKEY_LOCAL_MACHINE\\SOFTWARE\\Bririfen\\ValtaRix", "DebugFilename", "");
 				CheckStateStopwatch.Restart();
 

@@ -46,7 +46,7 @@ namespace valtarix
 		{
 			Trace.WriteLine(String.Format("Stop"));
 			ehPrivJobThread.Abort();
-			this.DebugLog.Flush(1000);
+			this.DebugLog?.Flush(1000);
 		}
 
 		protected override bool OnPowerEvent(System.ServiceProcess.PowerBroadcastStatus powerStatus)
@@ -110,7 +110,15 @@ namespace valtarix
 		private void ehPrivJobProcess_Exited(object sender, EventArgs e)
 		{
 			Trace.WriteLine(String.Format("ehPrivJob: complete"));
-			ehPrivJobProcess = null;
+			lock (this)
+			{
+				if (ehPrivJobProcess == sender)
+				{
+					ehPrivJobProcess = null;
+				}
+			}
+			((Process)sender).WaitForExit();
+			((Process)sender).Dispose();
 			if (ehPrivJobAgain)
 			{
 				ehPrivJobThread.Interrupt();
@@ -147,15 +155,18 @@ namespace valtarix
 					}
 				}
 
-				if ((ehPrivJobProcess != null) && !ehPrivJobProcess.HasExited)
+				lock (this)
 				{
-					Trace.WriteLine(String.Format("ehPrivJob: in progress"));
-					ehPrivJobAgain = true;
-				}
-				else
-				{
-					ehPrivJobAgain = false;
-					ehPrivJobRunInternal();
+					if ((ehPrivJobProcess != null) && !ehPrivJobProcess.HasExited)
+					{
+						Trace.WriteLine(String.Format("ehPrivJob: in progress"));
+						ehPrivJobAgain = true;
+					}
+					else
+					{
+						ehPrivJobAgain = false;
+						ehPrivJobRunInternal();
+					}
 				}
 			}
 		}

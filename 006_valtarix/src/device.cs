@@ -86,8 +86,7 @@ namespace valtarix
         {
             if (Disposing)
             {
-                // The native handle is destroyed before the tuners are removed. Removing a tuner
-                // only drops it from the list and never disposes it.
+                // The native handle is destroyed before the tuners are removed and disposed.
                 valtarix.valtarix_device_destroy(Handle);
 
                 // Each pass takes the first remaining tuner and ends the walk before RemoveTuner
@@ -100,6 +99,7 @@ namespace valtarix
                     do
                     {
                         RemoveTuner(Tuner);
+                        Tuner.Dispose();
                         Tuner = TunerFirst();
                         TunerIterateComplete();
                     } while (Tuner != null);
@@ -220,7 +220,7 @@ namespace valtarix
                 valtarix.valtarix_device_destroy(Handle);
 
                 // This drains the input list the same way the tuner list is drained: take the
-                // first input, end the walk, then remove it. Removed inputs are not disposed here.
+                // first input, end the walk, then remove and dispose it.
                 TValtaRixDeviceInput Input = InputFirst();
                 InputIterateComplete();
                 if (Input != null)
@@ -228,6 +228,7 @@ namespace valtarix
                     do
                     {
                         RemoveInput(Input);
+                        Input.Dispose();
                         Input = InputFirst();
                         InputIterateComplete();
                     }
@@ -514,6 +515,16 @@ namespace valtarix
 
         protected virtual void Dispose(bool Disposing)
         {
+            if (Disposing)
+            {
+                Lock.AcquireWriterLock(-1);
+                foreach (TValtaRixDevice Device in DeviceList.Values)
+                {
+                    Device.Dispose();
+                }
+                DeviceList.Clear();
+                Lock.ReleaseWriterLock();
+            }
         }
 
         /// <summary>
@@ -740,6 +751,7 @@ namespace valtarix
                             {
                                 Tuner = Item;
                                 Input.RemoveTuner(Tuner);
+                                Tuner.Dispose();
                             }
                             // An input stays if it was discovered or still has any retained tuner.
                             // A retained input in turn keeps its device.
@@ -761,6 +773,7 @@ namespace valtarix
                     {
                         Input = Item;
                         Device.RemoveInput(Input);
+                        Input.Dispose();
                     }
                     if ((Device.Discovered == false) && (InputRetained == false))
                     {
@@ -774,12 +787,13 @@ namespace valtarix
                 }
                 while (Device != null);
             }
-            // Devices are taken out of DeviceList directly rather than through a locked method.
-            // They are removed but not disposed, so their native handles are not destroyed here.
+            // Devices are taken out of DeviceList directly rather than through a locked method,
+            // and disposed.
             foreach (TValtaRixDevice Item in DeviceRemoveList)
             {
                 Device = Item;
                 DeviceList.Remove(Device.DeviceID);
+                Device.Dispose();
             }
             DeviceIterateComplete();
         }
