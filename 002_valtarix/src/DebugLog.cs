@@ -246,7 +246,7 @@ namespace valtarix
 				{
 					// The elapsed time counts from the state check just above, which restarts this
 					// stopwatch, so MaxWait bounds the whole flush in milliseconds.
-					if (CheckStateStopwatch.ElapsedMilliseconds > (Int64)MaxWait)
+					if (CheckStateStopwatch.ElapsedMilliseconds > MaxWait)
 					{
 						return;
 					}

@@ -210,7 +210,7 @@ namespace valtarix
             return Data;
         }
 
-        protected void ThreadNasUploadFileIntenral(MemoryStream Data, string Filename, TNasDevice.TFileTransferMode FileTransferMode)
+        protected void ThreadNasUploadFileInternal(MemoryStream Data, string Filename, TNasDevice.TFileTransferMode FileTransferMode)
         {
             switch (FileTransferMode)
             {
@@ -281,13 +281,13 @@ namespace valtarix
             {
             case TNasDevice.TFileTransferMode.Sftp:
             case TNasDevice.TFileTransferMode.Scp:
-                ThreadNasUploadFileIntenral(Data, Filename, NasDevice.FileTransferMode);
+                ThreadNasUploadFileInternal(Data, Filename, NasDevice.FileTransferMode);
                 break;
 
             case TNasDevice.TFileTransferMode.SftpFallbackToScp:
                 try
                 {
-                    ThreadNasUploadFileIntenral(Data, Filename, TNasDevice.TFileTransferMode.Sftp);
+                    ThreadNasUploadFileInternal(Data, Filename, TNasDevice.TFileTransferMode.Sftp);
                 }
                 catch (Renci.SshNet.Common.SftpPathNotFoundException)
                 {
@@ -301,7 +301,7 @@ namespace valtarix
                 {
                     Trace.WriteLine(String.Format("ThreadNasUploadFile: {0} - switching to SCP mode", exception.Message));
                     NasDevice.FileTransferMode = TNasDevice.TFileTransferMode.Scp;
-                    ThreadNasUploadFileIntenral(Data, Filename, TNasDevice.TFileTransferMode.Scp);
+                    ThreadNasUploadFileInternal(Data, Filename, TNasDevice.TFileTransferMode.Scp);
                 }
                 break;
 
@@ -326,7 +326,7 @@ namespace valtarix
                 }
                 catch (Exception exception)
                 {
-                    Trace.WriteLine(String.Format("ThreadStartExecutableInternal exception: {0}", exception.Message));
+                    Trace.WriteLine(String.Format("ThreadRunValtaRixExecutable exception: {0}", exception.Message));
                 }
 
                 Thread.Sleep(2000);
@@ -661,8 +661,7 @@ namespace valtarix
         protected string ThreadCheckShareReadSmbConf()
         {
             bool ValtaRixShare = false;
-            int Depth = 0;
-            return ThreadCheckShareReadSmbConf(SmbConfFilename, ref ValtaRixShare, Depth);
+            return ThreadCheckShareReadSmbConf(SmbConfFilename, ref ValtaRixShare, 0);
         }
 
         protected void ThreadCheckShare()
