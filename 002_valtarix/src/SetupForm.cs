@@ -84,7 +84,7 @@ namespace valtarix
 
             try
             {
-                Trace.WriteLine(String.Format("{0}", Text));
+                Trace.WriteLine(Text);
                 OutputWorkingText += String.Format("<div class=\"{0}\">{1}</div>", Type, Text);
                 Output.DocumentText = OutputWorkingText;
             }
@@ -420,7 +420,7 @@ namespace valtarix
             {
                 if (LoginFormShowDialog() != DialogResult.OK)
                 {
-                    Trace.WriteLine(String.Format("ThreadConnectSsh: user canceled"));  
+                    Trace.WriteLine("ThreadConnectSsh: user canceled");  
                     OutputRevert();
                     OutputMessage("status", "SSH Session: Error");
                     throw new Exception("SSH login failed");
@@ -574,7 +574,7 @@ namespace valtarix
 
                 if (result == "")
                 {
-                    Trace.WriteLine(String.Format("ThreadCheckShareLocateSmbConf: cat cmdline empty"));  
+                    Trace.WriteLine("ThreadCheckShareLocateSmbConf: cat cmdline empty");  
                     return null;
                 }
 
@@ -711,7 +711,7 @@ namespace valtarix
             {
                 WebClient webClient = new WebClient();
                 Data = webClient.DownloadData("https://download.example/valtarix/valtarix_record_linux");
-                Trace.WriteLine(String.Format("ThreadInstallExecutable: http download success"));
+                Trace.WriteLine("ThreadInstallExecutable: http download success");
             }
             catch (Exception exception)
             {
@@ -731,7 +731,7 @@ namespace valtarix
                 Stopwatch TimeoutStopwatch = new Stopwatch();
                 TimeoutStopwatch.Start();
                 ThreadRunValtaRixExecutable("stop", TimeoutStopwatch);
-                Trace.WriteLine(String.Format("ThreadInstallExecutable: stop success"));
+                Trace.WriteLine("ThreadInstallExecutable: stop success");
             }
             catch (Exception exception)
             {   
@@ -744,7 +744,7 @@ namespace valtarix
                 sshCommand.Execute();
                 if (sshCommand.ExitStatus == 0)
                 {
-                    Trace.WriteLine(String.Format("ThreadInstallExecutable: rm success"));
+                    Trace.WriteLine("ThreadInstallExecutable: rm success");
                 }
                 else
                 {
@@ -760,7 +760,7 @@ namespace valtarix
             {
                 MemoryStream ms = new MemoryStream(Data);
                 ThreadNasUploadFile(ms, RecordPath + "valtarix_record");
-                Trace.WriteLine(String.Format("ThreadInstallExecutable: upload to nas success"));
+                Trace.WriteLine("ThreadInstallExecutable: upload to nas success");
             }
             catch
             {
@@ -775,7 +775,7 @@ namespace valtarix
                 sshCommand.Execute();
                 if (sshCommand.ExitStatus == 0)
                 {
-                    Trace.WriteLine(String.Format("ThreadInstallExecutable: chmod success"));
+                    Trace.WriteLine("ThreadInstallExecutable: chmod success");
                 }
                 else
                 {
@@ -801,7 +801,7 @@ namespace valtarix
             {
                 MemoryStream ms = ThreadNasDownloadFile(RecordPath + "valtarix.conf");
                 Lines = System.Text.Encoding.UTF8.GetString(ms.ToArray()).Split('\n').ToList<string>();
-                Trace.WriteLine(String.Format("ThreadInstallConfig: existing conf found"));
+                Trace.WriteLine("ThreadInstallConfig: existing conf found");
             }
             catch (Exception exception) when (exception is SftpPathNotFoundException || exception is ScpException)
             {
@@ -839,13 +839,13 @@ namespace valtarix
 
                         if (RecordPathMatch.Groups[1].Value.Trim() != RecordPath)
                         {
-                            Trace.WriteLine(String.Format("ThreadInstallConfig: updating RecordPath"));
+                            Trace.WriteLine("ThreadInstallConfig: updating RecordPath");
                             Lines[i] = "RecordPath=" + RecordPath;
                             ConfigChanged = true;
                         }
                         else
                         {
-                            Trace.WriteLine(String.Format("ThreadInstallConfig: RecordPath already set"));   
+                            Trace.WriteLine("ThreadInstallConfig: RecordPath already set");   
                         }
                         
                         continue;
@@ -855,20 +855,20 @@ namespace valtarix
                     if (StorageIDMatch.Success)
                     {
                         StorageIDSet = true;
-                        Trace.WriteLine(String.Format("ThreadInstallConfig: StorageID already set"));
+                        Trace.WriteLine("ThreadInstallConfig: StorageID already set");
                     }
                 }
 
                 if (!RecordPathSet)
                 {
-                    Trace.WriteLine(String.Format("ThreadInstallConfig: adding RecordPath"));
+                    Trace.WriteLine("ThreadInstallConfig: adding RecordPath");
                     Lines.Add("RecordPath=" + RecordPath);
                     ConfigChanged = true;
                 }
 
                 if (!StorageIDSet)
                 {
-                    Trace.WriteLine(String.Format("ThreadInstallConfig: adding StorageID"));
+                    Trace.WriteLine("ThreadInstallConfig: adding StorageID");
                     Lines.Add("StorageID=" + System.Guid.NewGuid().ToString());
                     ConfigChanged = true;
                 }

@@ -149,7 +149,7 @@ namespace valtarix
 
 		public void SearchComplete(int FindData)
 		{
-			Trace.WriteLine(String.Format("Search complete"));
+			Trace.WriteLine("Search complete");
 			InitialDiscover = false;
 
 			if (ParentService != null)

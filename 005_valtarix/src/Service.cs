@@ -37,14 +37,14 @@ namespace valtarix
 
 		protected override void OnStart(string[] args)
 		{
-			Trace.WriteLine(String.Format("Start"));
+			Trace.WriteLine("Start");
 			this.DeviceDiscover.Start();
 			ehPrivJobThread.Start();
 		}
 
 		protected override void OnStop()
 		{
-			Trace.WriteLine(String.Format("Stop"));
+			Trace.WriteLine("Stop");
 			ehPrivJobThread.Abort();
 			this.DebugLog?.Flush(1000);
 		}
@@ -56,7 +56,7 @@ namespace valtarix
 				case System.ServiceProcess.PowerBroadcastStatus.ResumeAutomatic:
 				case System.ServiceProcess.PowerBroadcastStatus.ResumeSuspend:
 				case System.ServiceProcess.PowerBroadcastStatus.ResumeCritical:
-					Trace.WriteLine(String.Format("Resume"));
+					Trace.WriteLine("Resume");
 					return true;
 			}
 
@@ -66,7 +66,7 @@ namespace valtarix
 		/* invoke ehPrivJob.exe with the OCUR discovery switch */
 		protected void ehPrivJobRunInternal()
 		{
-			Trace.WriteLine(String.Format("ehPrivJob: run"));
+			Trace.WriteLine("ehPrivJob: run");
 
 			try
 			{
@@ -92,7 +92,7 @@ namespace valtarix
 			}
 			catch
 			{
-				Trace.WriteLine(String.Format("ehPrivJob: failed to launch"));
+				Trace.WriteLine("ehPrivJob: failed to launch");
 				ehPrivJobProcess = null;
 			}
 		}
@@ -109,7 +109,7 @@ namespace valtarix
 
 		private void ehPrivJobProcess_Exited(object sender, EventArgs e)
 		{
-			Trace.WriteLine(String.Format("ehPrivJob: complete"));
+			Trace.WriteLine("ehPrivJob: complete");
 			lock (this)
 			{
 				if (ehPrivJobProcess == sender)
@@ -159,7 +159,7 @@ namespace valtarix
 				{
 					if ((ehPrivJobProcess != null) && !ehPrivJobProcess.HasExited)
 					{
-						Trace.WriteLine(String.Format("ehPrivJob: in progress"));
+						Trace.WriteLine("ehPrivJob: in progress");
 						ehPrivJobAgain = true;
 					}
 					else
