@@ -38,11 +38,10 @@ namespace valtarix
 
 		public unsafe InstallFormChannelsState(string SourceType, string SourceName, DataSet RefDataSet)
 		{
-			TabPage val = new TabPage(SourceName);
-			TabPage = val;
+			TabPage = new TabPage(SourceName);
 			// The tab's Tag points back to this state, so code holding only the tab can reach its
 			// settings.
-			val.Tag = this;
+			TabPage.Tag = this;
 			this.SourceType = SourceType;
 			this.SourceName = SourceName;
 			// Clone copies the schema but no rows, so each source starts with empty tables of the

@@ -34,10 +34,9 @@ namespace valtarix
 
 		private void DisposeComponents()
 		{
-			Container container = components;
-			if (container != null)
+			if (components != null)
 			{
-				((IDisposable)container).Dispose();
+				components.Dispose();
 			}
 			GC.KeepAlive(this);
 		}
@@ -97,9 +96,9 @@ namespace valtarix
 		}
 
 		[HandleProcessCorruptedStateExceptions]
-		protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool A_0)
+		protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
 		{
-			if (A_0)
+			if (disposing)
 			{
 				try
 				{
