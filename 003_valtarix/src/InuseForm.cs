@@ -90,7 +90,7 @@ namespace valtarix
 
 		public unsafe void LockkeyRelease(valtarix_device_t* hd)
 		{
-			Module1.valtarix_device_tuner_lockkey_release(hd);
+			TunerLibrary.valtarix_device_tuner_lockkey_release(hd);
 			// Keeps the form reachable until the native call returns.
 			GC.KeepAlive(this);
 		}

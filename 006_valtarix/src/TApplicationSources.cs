@@ -93,7 +93,7 @@ namespace valtarix
         /// </summary>
         private TApplicationInfo PopulateApplicationInfoList_RegistryInstallDir(String Application, String KeyName, String ValueName, String Filename)
         {
-            String InstallDir = Module1.RegistryGetValueString(KeyName, ValueName);
+            String InstallDir = TunerLibrary.RegistryGetValueString(KeyName, ValueName);
             if (InstallDir == null) return(null);
             // Registry paths may be quoted or end in a backslash; both are stripped so the join
             // below yields exactly one separator, e.g. "C:\App\" plus "x.exe" gives
@@ -121,7 +121,7 @@ namespace valtarix
         private TApplicationInfo PopulateApplicationInfoList_RegistryFilename(String Application, String KeyName, String ValueName, Int32 InstallDirDepth)
         {
             String InstallDir;
-            String Filename = Module1.RegistryGetValueString(KeyName, ValueName);
+            String Filename = TunerLibrary.RegistryGetValueString(KeyName, ValueName);
             if (Filename == null) return (null);
             // Only surrounding quotes are removed; an ImagePath that carries arguments after the
             // closing quote fails the File.Exists test and the application is treated as absent.
@@ -150,7 +150,7 @@ namespace valtarix
         /// </summary>
         private TApplicationInfo PopulateApplicationInfoList_RegistryVersion(String Application, String KeyName, String ValueName)
         {
-            String Version = Module1.RegistryGetValueString(KeyName, ValueName);
+            String Version = TunerLibrary.RegistryGetValueString(KeyName, ValueName);
             if (Version == null) return (null);
             String InstallDir = Environment.ExpandEnvironmentVariables("%windir%\\ehome");
             TApplicationInfo ApplicationInfo = new TApplicationInfo(Application, Version, InstallDir, "ehshell.exe");

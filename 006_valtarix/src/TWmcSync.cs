@@ -16,7 +16,7 @@ namespace valtarix
         {
             if (Disposing)
             {
-                Module1.valtarix_channel_list_destroy(FrequencyToChannelList);
+                TunerLibrary.valtarix_channel_list_destroy(FrequencyToChannelList);
                 return;
             }
         }

@@ -13,7 +13,7 @@ public struct valtarix_channel_list_t
 {
 }
 
-public static class Module1
+public static class TunerLibrary
 {
     public static unsafe void valtarix_device_tuner_lockkey_release(valtarix_device_t* hd)
     {
