@@ -35,17 +35,17 @@ namespace valtarix {
             //  Determine IP address of the root device
             //
             try {
-                UPnPDevice  TDevice;
+                UPnPDevice  RootDevice;
                 Regex       AddressRegex;
                 Match       AddressMatch;
 
-                TDevice = Device;
-                while (TDevice.ParentDevice != null) {
-                    TDevice = TDevice.ParentDevice;
+                RootDevice = Device;
+                while (RootDevice.ParentDevice != null) {
+                    RootDevice = RootDevice.ParentDevice;
                 }
 
                 AddressRegex = new Regex(@"http://([0-9]+\.[0-9]+\.[0-9]+\.[0-9]+).*");
-                AddressMatch = AddressRegex.Match(TDevice.PresentationURL);
+                AddressMatch = AddressRegex.Match(RootDevice.PresentationURL);
                 if (!AddressMatch.Success) {
                     Trace.WriteLine(string.Format("Unable to determine IP address for {0}", Device.FriendlyName));
                     return;
