@@ -539,7 +539,7 @@ namespace GarlaNo.ControlApi
              {
                 return;
             }
-            global::System.Runtime.InteropServices.WindowsRuntime.EventRegistrationTokenTable<global::GarlaNo.ControlApi.SetPositionAsyncEventHandler>.GetOrCreateEventRegistrationTokenTable(ref this.__SetPositionAsyncEventHandler).InvocationList(new PositionEventArgs((Seconds)));
+            global::System.Runtime.InteropServices.WindowsRuntime.EventRegistrationTokenTable<global::GarlaNo.ControlApi.SetPositionAsyncEventHandler>.GetOrCreateEventRegistrationTokenTable(ref this.__SetPositionAsyncEventHandler).InvocationList(new PositionEventArgs(Seconds));
         }
 
         /// <summary>
@@ -553,7 +553,7 @@ namespace GarlaNo.ControlApi
              {
                 return;
             }
-            global::System.Runtime.InteropServices.WindowsRuntime.EventRegistrationTokenTable<global::GarlaNo.ControlApi.AdjustPositionAsyncEventHandler>.GetOrCreateEventRegistrationTokenTable(ref this.__AdjustPositionAsyncEventHandler).InvocationList(new PositionEventArgs((Adjust)));
+            global::System.Runtime.InteropServices.WindowsRuntime.EventRegistrationTokenTable<global::GarlaNo.ControlApi.AdjustPositionAsyncEventHandler>.GetOrCreateEventRegistrationTokenTable(ref this.__AdjustPositionAsyncEventHandler).InvocationList(new PositionEventArgs(Adjust));
         }
 
         /// <summary>
@@ -588,7 +588,7 @@ namespace GarlaNo.ControlApi
              {
                 return;
             }
-            global::System.Runtime.InteropServices.WindowsRuntime.EventRegistrationTokenTable<global::GarlaNo.ControlApi.SetBacklightAsyncEventHandler>.GetOrCreateEventRegistrationTokenTable(ref this.__SetBacklightAsyncEventHandler).InvocationList(new BacklightEventArgs((Level)));
+            global::System.Runtime.InteropServices.WindowsRuntime.EventRegistrationTokenTable<global::GarlaNo.ControlApi.SetBacklightAsyncEventHandler>.GetOrCreateEventRegistrationTokenTable(ref this.__SetBacklightAsyncEventHandler).InvocationList(new BacklightEventArgs(Level));
         }
 
         /// <summary>
@@ -601,7 +601,7 @@ namespace GarlaNo.ControlApi
              {
                 return;
             }
-            global::System.Runtime.InteropServices.WindowsRuntime.EventRegistrationTokenTable<global::GarlaNo.ControlApi.AdjustBacklightAsyncEventHandler>.GetOrCreateEventRegistrationTokenTable(ref this.__AdjustBacklightAsyncEventHandler).InvocationList(new BacklightEventArgs((Adjust)));
+            global::System.Runtime.InteropServices.WindowsRuntime.EventRegistrationTokenTable<global::GarlaNo.ControlApi.AdjustBacklightAsyncEventHandler>.GetOrCreateEventRegistrationTokenTable(ref this.__AdjustBacklightAsyncEventHandler).InvocationList(new BacklightEventArgs(Adjust));
         }
 
         /// <summary>
@@ -636,7 +636,7 @@ namespace GarlaNo.ControlApi
              {
                 return;
             }
-            global::System.Runtime.InteropServices.WindowsRuntime.EventRegistrationTokenTable<global::GarlaNo.ControlApi.SetVolumeAsyncEventHandler>.GetOrCreateEventRegistrationTokenTable(ref this.__SetVolumeAsyncEventHandler).InvocationList(new VolumeEventArgs((Level)));
+            global::System.Runtime.InteropServices.WindowsRuntime.EventRegistrationTokenTable<global::GarlaNo.ControlApi.SetVolumeAsyncEventHandler>.GetOrCreateEventRegistrationTokenTable(ref this.__SetVolumeAsyncEventHandler).InvocationList(new VolumeEventArgs(Level));
         }
 
         /// <summary>
@@ -649,7 +649,7 @@ namespace GarlaNo.ControlApi
              {
                 return;
             }
-            global::System.Runtime.InteropServices.WindowsRuntime.EventRegistrationTokenTable<global::GarlaNo.ControlApi.AdjustVolumeAsyncEventHandler>.GetOrCreateEventRegistrationTokenTable(ref this.__AdjustVolumeAsyncEventHandler).InvocationList(new VolumeEventArgs((Adjust)));
+            global::System.Runtime.InteropServices.WindowsRuntime.EventRegistrationTokenTable<global::GarlaNo.ControlApi.AdjustVolumeAsyncEventHandler>.GetOrCreateEventRegistrationTokenTable(ref this.__AdjustVolumeAsyncEventHandler).InvocationList(new VolumeEventArgs(Adjust));
         }
 
         /// <summary>
