@@ -148,7 +148,7 @@ namespace valtarix
             // Lookup and insert run under the writer lock so that two callers with the same index
             // cannot both create a tuner. A repeated index returns the existing tuner and leaves
             // TunerCount unchanged.
-            Lock.AcquireWriterLock(-1);
+            Lock.AcquireWriterLock(Timeout.Infinite);
 
             Tuner = null;
             TunerList.TryGetValue(TunerIndex, out Tuner);
@@ -168,7 +168,7 @@ namespace valtarix
 
         public void RemoveTuner(TValtaRixDeviceTuner Tuner)
         {
-            Lock.AcquireWriterLock(-1);
+            Lock.AcquireWriterLock(Timeout.Infinite);
 
             TunerList.Remove(Tuner.TunerIndex);
 
@@ -402,7 +402,7 @@ namespace valtarix
         {
             TValtaRixDeviceInput Input = null;
 
-            Lock.AcquireWriterLock(-1);
+            Lock.AcquireWriterLock(Timeout.Infinite);
 
             Input = null;
             // Inputs are keyed by their first tuner index. A repeated key returns the existing
@@ -421,7 +421,7 @@ namespace valtarix
 
         public void RemoveInput(TValtaRixDeviceInput Input)
         {
-            Lock.AcquireWriterLock(-1);
+            Lock.AcquireWriterLock(Timeout.Infinite);
             InputList.Remove(Input.FirstTunerIndex);
             Lock.ReleaseWriterLock();
         }
@@ -470,10 +470,9 @@ namespace valtarix
             if (Discovered)
             {
                 sbyte* ResultModel = null;
-                valtarix_device_t* lhd = Handle;
-                if (lhd != null)
+                if (Handle != null)
                 {
-                    ResultModel = valtarix.valtarix_device_get_model_str(lhd);
+                    ResultModel = valtarix.valtarix_device_get_model_str(Handle);
                     if (ResultModel != null)
                     {
                         return valtarix.CStringToSystemString(ResultModel);
@@ -517,7 +516,7 @@ namespace valtarix
         {
             if (Disposing)
             {
-                Lock.AcquireWriterLock(-1);
+                Lock.AcquireWriterLock(Timeout.Infinite);
                 foreach (TValtaRixDevice Device in DeviceList.Values)
                 {
                     Device.Dispose();
@@ -533,7 +532,7 @@ namespace valtarix
         /// </summary>
         public ushort FoundErrorCode()
         {
-            Lock.AcquireReaderLock(-1);
+            Lock.AcquireReaderLock(Timeout.Infinite);
             ushort Result = FFoundErrorCode;
             Lock.ReleaseReaderLock();
             return Result;
@@ -749,9 +748,8 @@ namespace valtarix
                             Input.TunerIterateComplete();
                             foreach (TValtaRixDeviceTuner Item in TunerRemoveList)
                             {
-                                Tuner = Item;
-                                Input.RemoveTuner(Tuner);
-                                Tuner.Dispose();
+                                Input.RemoveTuner(Item);
+                                Item.Dispose();
                             }
                             // An input stays if it was discovered or still has any retained tuner.
                             // A retained input in turn keeps its device.
@@ -771,9 +769,8 @@ namespace valtarix
                     Device.InputIterateComplete();
                     foreach (TValtaRixDeviceInput Item in InputRemoveList)
                     {
-                        Input = Item;
-                        Device.RemoveInput(Input);
-                        Input.Dispose();
+                        Device.RemoveInput(Item);
+                        Item.Dispose();
                     }
                     if ((Device.Discovered == false) && (InputRetained == false))
                     {
@@ -791,9 +788,8 @@ namespace valtarix
             // and disposed.
             foreach (TValtaRixDevice Item in DeviceRemoveList)
             {
-                Device = Item;
-                DeviceList.Remove(Device.DeviceID);
-                Device.Dispose();
+                DeviceList.Remove(Item.DeviceID);
+                Item.Dispose();
             }
             DeviceIterateComplete();
         }
