@@ -88,48 +88,48 @@ namespace valtarix
             // count as unnumbered. A part above 65535 makes Convert.ToUInt16 throw.
             UInt16 Major = 0;
             UInt16 Minor = 0;
-            Match ChannelMatch1 = new Regex(@"^([1-9][0-9]*)\.([1-9][0-9]*)$").Match(FGuideNumber);
-            if (ChannelMatch1.Success)
+            Match MajorMinorMatch = new Regex(@"^([1-9][0-9]*)\.([1-9][0-9]*)$").Match(FGuideNumber);
+            if (MajorMinorMatch.Success)
             {
-                Major = Convert.ToUInt16(ChannelMatch1.Groups[1].ToString());
-                Minor = Convert.ToUInt16(ChannelMatch1.Groups[2].ToString());
+                Major = Convert.ToUInt16(MajorMinorMatch.Groups[1].ToString());
+                Minor = Convert.ToUInt16(MajorMinorMatch.Groups[2].ToString());
             }
-            Match ChannelMatch2 = new Regex(@"^([1-9][0-9]*)$").Match(FGuideNumber);
-            if (ChannelMatch2.Success)
+            Match MajorMatch = new Regex(@"^([1-9][0-9]*)$").Match(FGuideNumber);
+            if (MajorMatch.Success)
             {
-                Major = Convert.ToUInt16(ChannelMatch2.Groups[1].ToString());
+                Major = Convert.ToUInt16(MajorMatch.Groups[1].ToString());
                 Minor = 0;
             }
-            String X0;
+            String FavoriteKey;
             if (FFavorite == false)
             {
-                X0 = "Z";
+                FavoriteKey = "Z";
             }
             else
             {
-                X0 = "F";
+                FavoriteKey = "F";
             }
-            String X1;
+            String NumberKey;
             if (Major == 0)
             {
-                X1 = "Z";
+                NumberKey = "Z";
             }
             else
             {
                 // Fixed-width padding makes the text order match the numeric order: 9.1 gives "N
                 // 9       1", which sorts before 10.1.
-                X1 = String.Format("N{0,8:D}{1,8:D}",Major,Minor);
+                NumberKey = String.Format("N{0,8:D}{1,8:D}",Major,Minor);
             }
-            String X2;
+            String NameKey;
             if (FGuideName == "")
             {
-                X2 = "Z";
+                NameKey = "Z";
             }
             else
             {
-                X2 = String.Format("N{0}",FGuideName);
+                NameKey = String.Format("N{0}",FGuideName);
             }
-            return(X0+X1+X2+FSourceName);
+            return(FavoriteKey+NumberKey+NameKey+FSourceName);
         }
     }
     public class TChannelPrograms : ArrayList

@@ -100,11 +100,11 @@ namespace valtarix
                         // The same program can appear under several channels or devices; only its
                         // first occurrence is kept.
                         if (FindScanChannelByFrequencyProgram(Frequency,ProgramNumber) != null) continue;
-                        TWmcLineupChannel TWmcLineupChannel = new TWmcLineupChannel();
-                        TWmcLineupChannel.ScanMatchName = DbChannel.MatchName;
-                        TWmcLineupChannel.Frequency = Frequency;
-                        TWmcLineupChannel.ProgramNumber = ProgramNumber;
-                        Channels.Add(TWmcLineupChannel);
+                        TWmcLineupChannel WmcLineupChannel = new TWmcLineupChannel();
+                        WmcLineupChannel.ScanMatchName = DbChannel.MatchName;
+                        WmcLineupChannel.Frequency = Frequency;
+                        WmcLineupChannel.ProgramNumber = ProgramNumber;
+                        Channels.Add(WmcLineupChannel);
                     }
                 }
             }
@@ -182,15 +182,15 @@ namespace valtarix
                 // Skips the lineup this program itself writes, so its own output is not read back
                 // as guide data.
                 if (DbLineup.GetUIdValue() == "!Lineup!Bririfen") continue;
-                TWmcLineup TWmcLineup = new TWmcLineup();
-                if (!TWmcLineup.LoadGuideLineup(DbLineup)) continue;
-                GuideLineups.Add(TWmcLineup);
+                TWmcLineup WmcLineup = new TWmcLineup();
+                if (!WmcLineup.LoadGuideLineup(DbLineup)) continue;
+                GuideLineups.Add(WmcLineup);
             }
             foreach (Lineup DbLineup in DbMergedLineup.SecondaryLineups)
             {
-                TWmcLineup TWmcLineup = new TWmcLineup();
-                if (!TWmcLineup.LoadScanLineup(DbLineup)) continue;
-                ScanLineups.Add(TWmcLineup);
+                TWmcLineup WmcLineup = new TWmcLineup();
+                if (!WmcLineup.LoadScanLineup(DbLineup)) continue;
+                ScanLineups.Add(WmcLineup);
             }
             return(true);
         }
