@@ -70,7 +70,7 @@ namespace Tests
                 for (var end = DateTime.UtcNow.AddSeconds(10); (bool)form.Invoke(new Func<bool>(() => login.Visible)) && DateTime.UtcNow < end; Thread.Sleep(100)) { }
             }
 
-            public void Close()
+            public new void Close()
             {
                 Trace.Listeners.Remove(this);
                 if (form.IsHandleCreated)
